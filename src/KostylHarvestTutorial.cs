@@ -8,12 +8,11 @@ public class KostylHarvestTutorial : MonoBehaviour
     int currentIndex;
 
     /// <summary>
-    /// The first slide is shown, and currentIndex then moves to 1. The first click pre-increments
-    /// it to 2, so the second slide is skipped.
+    /// The first slide is shown; each click moves on to the next one.
     /// </summary>
     private void Awake()
     {
-        tutorialText.text = slides[currentIndex++];
+        tutorialText.text = slides[currentIndex];
     }
 
     public void OnScreenClick()

@@ -5,7 +5,6 @@ using System.Runtime.Serialization.Formatters.Binary;
 using System.IO;
 using System.Linq;
 using System.Collections.Generic;
-using DG.Tweening;
 
 public class PlayerData : MonoBehaviour
 {

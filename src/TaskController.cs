@@ -1,8 +1,5 @@
 using System;
-using DG.Tweening;
 using UnityEngine;
-using UnityEngine.Serialization;
-using UnityEngine.SocialPlatforms;
 
 [RequireComponent(typeof(SphereCollider))]
 public partial class TaskController : MonoBehaviour
@@ -14,7 +11,7 @@ public partial class TaskController : MonoBehaviour
 	{
 		get
 		{
-            if(PlayerData.GameMode == RegimeType.Story)
+            if(PlayerData.GameMode == GameMode.Story)
                 return story;
             
             return career;
@@ -100,7 +97,7 @@ public partial class TaskController : MonoBehaviour
 	/// </summary>
 	public void SetMission(int id)
 	{
-        if(PlayerData.GameMode == RegimeType.Story)
+        if(PlayerData.GameMode == GameMode.Story)
         {
             currentTask = new Task(tasks[id]);
             ID          = id;

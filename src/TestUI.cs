@@ -75,8 +75,7 @@ public class TestUI : MonoBehaviour
                         // The saved value is one-based, since Init subtracts one when loading.
                         PlayerData.missionLevel = missionLevel;
                         PlayerData.instance.SaveData();
-                        // This call uses the typed number as the index directly, unlike Init.
-                        GameManager.instance.taskController.SetMission(missionLevel);
+                        GameManager.instance.taskController.SetMission(missionLevel - 1);
                         GameManager.instance.Restart();
                     }
                     Mission.gameObject.SetActive(false);

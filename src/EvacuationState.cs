@@ -1,0 +1,5 @@
+public enum EvacuationState
+{
+    Decoupled,
+    Coupled
+}

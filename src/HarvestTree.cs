@@ -1,0 +1,43 @@
+using UnityEngine;
+
+/// <summary>
+/// The harvester's grab: holds the log that comes into its reach and drops it on BrosokLog, which
+/// counts the log toward the harvest task.
+/// </summary>
+public class HarvestTree : MonoBehaviour
+{
+    public Transform holdPoint;
+    public float completeDelay = 1f;
+
+    private Log heldLog;
+
+    private void OnTriggerEnter(Collider other)
+    {
+        Log log = other.GetComponent<Log>();
+        if (log == null || heldLog != null)
+            return;
+
+        heldLog = log;
+        heldLog.transform.SetParent(holdPoint);
+        heldLog.transform.localPosition = Vector3.zero;
+        GameManager.instance.taskController.CurrentTreesChoped++;
+        GameManager.instance.taskController.CurrentLogInCar++;
+    }
+
+    public void BrosokLog()
+    {
+        if (heldLog == null)
+            return;
+
+        heldLog.transform.SetParent(null);
+        heldLog = null;
+
+        TaskController taskController = GameManager.instance.taskController;
+        taskController.CurrentLogInCar--;
+        taskController.CurrentTreeDelivered++;
+        if (taskController.CurrentTreeDelivered == taskController.currentTask.itemsRequired)
+        {
+            taskController.CompleteMission(completeDelay);
+        }
+    }
+}

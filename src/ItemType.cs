@@ -1,0 +1,11 @@
+public enum ItemType
+{
+    Default,
+    No,
+    LogDelivery,
+    BarrelDelivery,
+    TrailerUAZ,
+    TrailerKAMAZ,
+    Evacuate,
+    Harvest
+}

@@ -1,0 +1,19 @@
+public enum PlaceType
+{
+    Lakeshire,
+    Nordham,
+    Westwood,
+    Greendale,
+    SolePeak,
+    Smallham,
+    Hamchester,
+    TheFactory,
+    SouthpawSawmill,
+    EastwoodSawmill,
+    NorthernOutpost,
+    SouthernOutpost,
+    GrimHallow,
+    Moorrow,
+    Danburg,
+    Glenhill
+}

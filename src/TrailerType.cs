@@ -1,0 +1,7 @@
+public enum TrailerType
+{
+    None,
+    SmallLog,
+    BigLog,
+    BigOil
+}
