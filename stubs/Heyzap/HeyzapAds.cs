@@ -27,85 +27,57 @@ namespace Heyzap
     }
 
     /// <summary>
-    /// One ad placement: its listener and whether an ad is ready.
+    /// One ad placement, with its own listener and ready ad for each placement type T.
     /// </summary>
-    internal class HZAdPlacement
+    public class HZAdPlacement<T>
     {
         public delegate void AdDisplayListener(string adState, string adTag);
 
-        AdDisplayListener listener;
-        bool available;
+        static AdDisplayListener listener;
+        static bool available;
 
-        public void SetDisplayListener(AdDisplayListener displayListener)
+        public static void SetDisplayListener(AdDisplayListener displayListener)
         {
             listener = displayListener;
         }
 
-        public bool IsAvailable()
+        public static bool IsAvailable()
         {
             return available;
         }
 
-        public void Fetch()
+        public static void Fetch()
         {
         }
 
         /// <summary>
         /// Shows the ready ad, which uses it up.
         /// </summary>
-        public void Show()
+        public static void Show()
         {
             if (!available)
                 return;
             available = false;
-            Report("show");
+            ReportForTest("show");
         }
 
-        public void SetAvailableForTest(bool value)
+        public static void SetAvailableForTest(bool value)
         {
             available = value;
         }
 
-        public void Report(string adState)
+        public static void ReportForTest(string adState)
         {
             if (listener != null)
                 listener(adState, null);
         }
     }
 
-    public static class HZInterstitialAd
+    public class HZInterstitialAd : HZAdPlacement<HZInterstitialAd>
     {
-        public delegate void AdDisplayListener(string adState, string adTag);
-
-        static readonly HZAdPlacement placement = new HZAdPlacement();
-
-        public static void SetDisplayListener(AdDisplayListener listener)
-        {
-            placement.SetDisplayListener(new HZAdPlacement.AdDisplayListener(listener));
-        }
-
-        public static bool IsAvailable() { return placement.IsAvailable(); }
-        public static void Fetch() { placement.Fetch(); }
-        public static void Show() { placement.Show(); }
-        public static void SetAvailableForTest(bool value) { placement.SetAvailableForTest(value); }
-        public static void ReportForTest(string adState) { placement.Report(adState); }
     }
 
-    public static class HZIncentivizedAd
+    public class HZIncentivizedAd : HZAdPlacement<HZIncentivizedAd>
     {
-        public delegate void AdDisplayListener(string adState, string adTag);
-
-        static readonly HZAdPlacement placement = new HZAdPlacement();
-
-        public static void SetDisplayListener(AdDisplayListener listener)
-        {
-            placement.SetDisplayListener(new HZAdPlacement.AdDisplayListener(listener));
-        }
-
-        public static bool IsAvailable() { return placement.IsAvailable(); }
-        public static void Fetch() { placement.Fetch(); }
-        public static void Show() { placement.Show(); }
-        public static void SetAvailableForTest(bool value) { placement.SetAvailableForTest(value); }
-        public static void ReportForTest(string adState) { placement.Report(adState); }
     }
 }
