@@ -56,7 +56,7 @@ namespace UnityEngine
                 near = Math.Max(near, Math.Min(t1, t2));
                 far = Math.Min(far, Math.Max(t1, t2));
             }
-            return near <= far ? (float)near : (float?)null;
+            return near > 0 && near <= far ? (float)near : (float?)null;
         }
     }
 
@@ -86,7 +86,7 @@ namespace UnityEngine
                 return null;
             }
             float s = (float)Math.Sqrt(disc), t = -b - s;
-            return t >= 0 ? t : -b + s >= 0 ? 0f : (float?)null;
+            return t >= 0 ? t : (float?)null;
         }
     }
 
@@ -151,7 +151,7 @@ namespace UnityEngine
     {
         /// <summary>
         /// Tests the enabled colliders of active objects (boxes as world boxes, spheres, terrain as
-        /// a plane); the nearest hit wins.
+        /// a plane); the nearest hit wins. As in Unity, a collider the ray starts inside is not hit.
         /// </summary>
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity)
         {
