@@ -106,11 +106,11 @@ public class SetObjActiveOnLevel : MonoBehaviour
 			go_By_Numb.Add(numb, child);
 		}
 
-		// Placing each index first, from highest to lowest, leaves children ordered 0,1,2...; this
-		// expects names numbered from 0 up to childCount-1, or the lookup throws.
+		// Placing each number first, from highest to lowest, leaves children ordered 1,2,3...; this
+		// expects names numbered from 1 up to childCount, or the lookup throws.
 		for (int i = transform.childCount - 1; i >= 0; i--)
 		{
-			go_By_Numb[i].SetAsFirstSibling();
+			go_By_Numb[i + 1].SetAsFirstSibling();
 		}
 	} 
 }
