@@ -30,8 +30,8 @@ namespace DigitalRuby.RainMaker
 
         public void Stop()
         {
-            // Only sets the target; Update fades out and stops the source once volume reaches
-            // zero.
+            // Only sets the target; Update fades out and stops the source once volume is all but
+            // zero (the eased fade never reaches zero exactly).
             TargetVolume = 0.0f;
         }
 
@@ -43,7 +43,7 @@ namespace DigitalRuby.RainMaker
                 // fade eases.
                 float newVolume = Mathf.Lerp(AudioSource.volume, TargetVolume, Time.deltaTime);
                 AudioSource.volume = newVolume;
-                if (newVolume == 0.0f)
+                if (TargetVolume == 0.0f && newVolume < 0.001f)
                 {
                     AudioSource.Stop();
                 }
