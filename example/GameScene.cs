@@ -100,7 +100,16 @@ static class GameScene
             log.Add<Rigidbody>().mass = 300;
             Box(log, V(0.5f, 0.5f, 4));
             log.Add<Log>();
+            log.Add<kostilBody>().SelfRigidbody = log.GetComponent<Rigidbody>();
         }
+        var prefabs = Obj("Prefabs").transform;
+        var wild = Obj("WildTrees", null, forest + V(-20, 0, 20)).Add<TreesKostil>();
+        wild.treesContainer = trees;
+        wild.log = Obj("TreeLog", prefabs, false);
+        wild.log.Add<Rigidbody>().mass = 300;
+        Box(wild.log, V(0.5f, 0.5f, 4));
+        for (int i = 0; i < 2; i++)
+            Box(Obj("Pine" + (i + 1), wild.transform, forest + V(-20 + i * 6, 0, 20)), V(1, 10, 1));
 
         var zones = Obj("Zones").transform;
         var fills = Obj("FillPoints").Add<FillPointsController>();
@@ -184,7 +193,7 @@ static class GameScene
         gm.pull = pool;
         gm.taskController = tc;
         gm.cars = carViews;
-        var explosion = Obj("Explosion", Obj("Prefabs").transform, false);
+        var explosion = Obj("Explosion", prefabs, false);
         explosion.Add<ParticleSystem>();
         gm.explosionPrefab = explosion;
         gm.MudAudioSource = Obj("MudSound", gm.transform).Add<AudioSource>();
