@@ -12,16 +12,21 @@ namespace UnityEngine
             new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
     }
 
-    /// <summary>Keeps its playing state until Stop or Pause; a clip never ends by itself.</summary>
+    /// <summary>Keeps its playing state until Stop or Pause, or until a clip that does not loop has played out.</summary>
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
         public float volume = 1f;
         public bool loop;
         bool playing;
+        float started;
 
-        public bool isPlaying => playing;
-        public void Play() => playing = true;
+        public bool isPlaying => playing && (loop || clip == null || Time.unscaledTime - started < clip.length);
+        public void Play()
+        {
+            playing = true;
+            started = Time.unscaledTime;
+        }
         public void Stop() => playing = false;
         public void Pause() => playing = false;
     }
