@@ -101,6 +101,7 @@ namespace VALRABEX.Plugins.DailyReward
             if (DailyRewardScript.instance.CheckDailyReward())
             {
                 SetActive(true);
+                UpdateUI(DailyRewardScript.rewardDaysCount);
             }
         }
 
