@@ -185,6 +185,8 @@ public class MIBEVO_Show : MonoBehaviour
 
     public void ShowNow()
     {
+        // The timer restarts even when no interstitial is available.
+        if (show_on_timer) timer_val = timer;
         //Heyzap.
         if (Debug.isDebugBuild)
         {
@@ -193,8 +195,6 @@ public class MIBEVO_Show : MonoBehaviour
             return;
         }
 
-        // The timer restarts even when no interstitial is available.
-        if (show_on_timer) timer_val = timer;
         if (HZInterstitialAd.IsAvailable())
         {
             HZInterstitialAd.Show();

@@ -261,6 +261,8 @@ public class MenuTests : IDisposable
         Assert.Null(Find("AdCanvas"));
         Harness.Do("wait 1");
         Assert.Equal("Interstitial", Text("FakeMessageText"));
+        Harness.Do("click CloseButton", "wait 1");
+        Assert.Null(Find("AdCanvas"));
         MIBEVO_Show.InterstitialCompleted -= count;
         Assert.Null(EngineHost.lastException);
     }

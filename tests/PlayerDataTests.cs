@@ -15,6 +15,7 @@ public class PlayerDataTests
 
     static PlayerData FreshStart()
     {
+        Environment.SetEnvironmentVariable("UNITY_DEBUG_BUILD", null);
         EngineHost.Reset();
         PlayerData.missionLevel = 1;
         PlayerData.highestLevelStory = 0;
