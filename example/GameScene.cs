@@ -184,7 +184,7 @@ static class GameScene
         gm.pull = pool;
         gm.taskController = tc;
         gm.cars = carViews;
-        var explosion = Obj("Explosion", Obj("Prefabs").transform, false);
+        var explosion = Obj("Explosion", Obj("Prefabs", null, false).transform);
         explosion.Add<ParticleSystem>();
         gm.explosionPrefab = explosion;
         gm.MudAudioSource = Obj("MudSound", gm.transform).Add<AudioSource>();
