@@ -102,10 +102,10 @@ static class GameScene
             log.Add<Log>();
             log.Add<kostilBody>().SelfRigidbody = log.GetComponent<Rigidbody>();
         }
-        var prefabs = Obj("Prefabs").transform;
+        var prefabs = Obj("Prefabs", null, false).transform;
         var wild = Obj("WildTrees", null, forest + V(-20, 0, 20)).Add<TreesKostil>();
         wild.treesContainer = trees;
-        wild.log = Obj("TreeLog", prefabs, false);
+        wild.log = Obj("TreeLog", prefabs);
         wild.log.Add<Rigidbody>().mass = 300;
         Box(wild.log, V(0.5f, 0.5f, 4));
         for (int i = 0; i < 2; i++)
@@ -193,7 +193,7 @@ static class GameScene
         gm.pull = pool;
         gm.taskController = tc;
         gm.cars = carViews;
-        var explosion = Obj("Explosion", prefabs, false);
+        var explosion = Obj("Explosion", prefabs);
         explosion.Add<ParticleSystem>();
         gm.explosionPrefab = explosion;
         gm.MudAudioSource = Obj("MudSound", gm.transform).Add<AudioSource>();
