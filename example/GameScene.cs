@@ -99,7 +99,6 @@ static class GameScene
             var log = Obj("ForestLog" + (i + 1), trees, forest + V(10 + i * 6, 0.5f, 4));
             log.Add<Rigidbody>().mass = 300;
             Box(log, V(0.5f, 0.5f, 4));
-            log.Add<Log>();
             log.Add<kostilBody>().SelfRigidbody = log.GetComponent<Rigidbody>();
         }
         var prefabs = Obj("Prefabs", null, false).transform;
@@ -238,6 +237,15 @@ static class GameScene
             Box(p, V(1, 1, 1));
             if (canFall)
                 p.Add<Log>();
+        }
+        if (canFall)
+        {
+            foreach (var side in new[] { "StrapL", "StrapR" })
+            {
+                var strap = Obj(side, cargo.transform).Add<Rope>();
+                strap.startPosition = cargo.transform.GetChild(0);
+                strap.endPosition = cargo.transform.GetChild(count - 1);
+            }
         }
         return cargo;
     }

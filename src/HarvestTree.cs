@@ -1,19 +1,19 @@
 using UnityEngine;
 
 /// <summary>
-/// The harvester's grab: holds the log that comes into its reach and drops it on BrosokLog, which
-/// counts the log toward the harvest task.
+/// The harvester's grab: holds the loose log that comes into its reach and drops it on BrosokLog,
+/// which counts the log toward the harvest task.
 /// </summary>
 public class HarvestTree : MonoBehaviour
 {
     public Transform holdPoint;
     public float completeDelay = 1f;
 
-    private Log heldLog;
+    private Rigidbody heldLog;
 
     private void OnTriggerEnter(Collider other)
     {
-        Log log = other.GetComponent<Log>();
+        Rigidbody log = other.attachedRigidbody;
         if (log == null || heldLog != null)
             return;
 

@@ -182,9 +182,9 @@ public class MissionTests
         Assert.Null(Find("Explosion(Clone)"));
         Assert.NotNull(Find("LoseScreen"));
 
-        gm = Level(5);
+        gm = Level(2);
         var ropes = Object.FindObjectsOfType<Rope>();
-        Harness.Do("hit ForestLog1 3");
+        Harness.Do("hit Log1 3");
         Assert.NotNull(Find("LostLogMessage"));
         Assert.Equal(2, ropes.Length);
         Assert.DoesNotContain(ropes, r => r.gameObject.activeInHierarchy && r.lr.enabled);
