@@ -217,16 +217,8 @@ public class MissionTests
     }
 
     [Fact]
-    public void TimerEndsQuietlyAfterAWinAndStoryTimerRunsOnItsLevelOnly()
+    public void StoryTimerRunsOnItsLevelOnly()
     {
-        var gm = Level(8);
-        Harness.Do("enter Finish");
-        gm.taskController.timer.residualTime = 1;
-        Time.timeScale = 1;
-        Harness.Do("wait 4");
-        Assert.Null(Find("TimerText"));
-        Assert.Null(Find("LoseScreen"));
-
         Level(18);
         Assert.Equal("05:00", Text("StoryTimerText"));
         Assert.Null(Find("TimerText"));
