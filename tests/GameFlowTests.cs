@@ -2,21 +2,10 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static Harness;
 
 public class GameFlowTests
 {
-    static GameManager Level(int level, bool debug = false)
-    {
-        Harness.Start(debug);
-        PlayerData.highestLevelCareer = 20;
-        Harness.Do("click Story", "click " + level, "wait 0.5");
-        return GameManager.instance;
-    }
-
-    static GameObject Find(string name) => GameObject.Find(name);
-
-    static string Text(string name) => Find(name).GetComponent<Text>().text;
-
     [Fact]
     public void RescuePutsTheCarOnTheNearestRespawnPointAndHoldsItForThreeSeconds()
     {

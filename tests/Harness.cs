@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -58,6 +59,19 @@ public static class Harness
             EngineHost.Frame();
         return Commands = new Commands(Output);
     }
+
+    /// <summary>Starts story level N from the Menu, with every level open.</summary>
+    public static GameManager Level(int level, bool debugBuild = false)
+    {
+        Start(debugBuild);
+        PlayerData.highestLevelCareer = 20;
+        Do("click Story", "click " + level, "wait 0.5");
+        return GameManager.instance;
+    }
+
+    public static GameObject Find(string name) => GameObject.Find(name);
+
+    public static string Text(string name) => Find(name).GetComponent<Text>().text;
 
     /// <summary>Runs command lines, each followed by its frame, as the start does.</summary>
     public static void Do(params string[] lines)

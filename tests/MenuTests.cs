@@ -10,6 +10,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using VALRABEX.Plugins.DailyReward;
 using Xunit;
+using static Harness;
 
 public class MenuTests : IDisposable
 {
@@ -20,10 +21,6 @@ public class MenuTests : IDisposable
         HZInterstitialAd.SetAvailableForTest(false);
         HZIncentivizedAd.SetAvailableForTest(false);
     }
-
-    static GameObject Find(string name) => GameObject.Find(name);
-
-    static string Text(string name) => Find(name).GetComponent<Text>().text;
 
     static CarType ShownCar() => UnityEngine.Object.FindObjectOfType<GarageMenu>().CarList.Single(c => c.gameObject.activeSelf).type;
 

@@ -2,21 +2,10 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Harness;
 
 public class MissionTests
 {
-    static GameManager Level(int level, bool debug = false)
-    {
-        Harness.Start(debug);
-        PlayerData.highestLevelCareer = 20;
-        Harness.Do("click Story", "click " + level, "wait 0.5");
-        return GameManager.instance;
-    }
-
-    static GameObject Find(string name) => GameObject.Find(name);
-
-    static string Text(string name) => Find(name).GetComponent<Text>().text;
-
     static bool Playing(string clip) => AudioManager.instance.source.isPlaying && AudioManager.instance.source.clip.name == clip;
 
     [Fact]

@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static Harness;
 
 public class TowHarvesterTests
 {
@@ -15,8 +16,6 @@ public class TowHarvesterTests
         Assert.Equal(level, PlayerData.missionLevel);
         return GameManager.instance;
     }
-
-    static GameObject Find(string name) => GameObject.Find(name);
 
     static string AttachText() => Find("AttachText").GetComponent<Text>().text;
 
