@@ -243,16 +243,9 @@ namespace UnityEngine
             return Engine.StartCoroutine(this, (IEnumerator)m.Invoke(this, null), methodName);
         }
 
-        public void StopCoroutine(string methodName) => Engine.StopRoutines(c => c.owner == this && c.method == methodName);
-        public void StopCoroutine(IEnumerator routine) => Engine.StopRoutines(c => c.owner == this && c.routine == routine);
-        public void StopCoroutine(Coroutine routine) => Engine.StopRoutines(c => c == routine);
-        public void StopAllCoroutines() => Engine.StopRoutines(c => c.owner == this);
-
         /// <summary>Calls the parameterless method of that name after time seconds of scaled time.</summary>
         public void Invoke(string methodName, float time) =>
             Engine.invokes.Add(new Engine.Invocation { owner = this, name = methodName, due = Engine.time + time });
-
-        public void CancelInvoke() => Engine.invokes.RemoveAll(i => i.owner == this);
     }
 
     public class ScriptableObject : Object

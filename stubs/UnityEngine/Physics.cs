@@ -97,7 +97,7 @@ namespace UnityEngine
 
     public class WheelCollider : Collider
     {
-        public float motorTorque, steerAngle, brakeTorque;
+        public float motorTorque, steerAngle;
     }
 
     /// <summary>Raycasts hit it as an endless plane at its transform's height.</summary>
@@ -134,7 +134,6 @@ namespace UnityEngine
         public Collider collider { get; }
         public GameObject gameObject => collider.gameObject;
         public Transform transform => collider.transform;
-        public Rigidbody rigidbody => collider.attachedRigidbody;
         public Vector3 relativeVelocity { get; }
         public ContactPoint[] contacts { get; }
     }
@@ -181,12 +180,12 @@ namespace UnityEngine
 
     public struct JointDrive
     {
-        public float positionSpring, positionDamper, maximumForce;
+        public float positionSpring, positionDamper;
     }
 
     public struct SoftJointLimit
     {
-        public float limit, bounciness, contactDistance;
+        public float limit;
     }
 
     public class Joint : Component
