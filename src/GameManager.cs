@@ -470,6 +470,7 @@ public class GameManager : MonoBehaviour {
     [ContextMenu("LoadHigest")]
     public void LoadLast() {
         PlayerData.missionLevel = PlayerData.HighestLevel;
+        PlayerData.instance.SaveData();
         Loading.LoadLevel("Game");
     }
 

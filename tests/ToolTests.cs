@@ -204,6 +204,7 @@ public class ToolTests
         Assert.False(mesh.convex);
 
         PlayerData.HighestLevel = 5;
+        PlayerData.instance.SaveData();
         gm.LoadLast();
         Harness.Do("wait 2");
         Assert.Equal(5, PlayerData.missionLevel);
