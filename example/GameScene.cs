@@ -97,6 +97,7 @@ static class GameScene
         {
             Obj("Tree" + (i + 1), trees, forest + V(10 + i * 6, 0, 8)).Add<TreeIds>().Id = i;
             var log = Obj("ForestLog" + (i + 1), trees, forest + V(10 + i * 6, 0.5f, 4));
+            log.tag = "Log";
             log.Add<Rigidbody>().mass = 300;
             Box(log, V(0.5f, 0.5f, 4));
             log.Add<kostilBody>().SelfRigidbody = log.GetComponent<Rigidbody>();
@@ -105,6 +106,7 @@ static class GameScene
         var wild = Obj("WildTrees", null, forest + V(-20, 0, 20)).Add<TreesKostil>();
         wild.treesContainer = trees;
         wild.log = Obj("TreeLog", prefabs);
+        wild.log.tag = "Log";
         wild.log.Add<Rigidbody>().mass = 300;
         Box(wild.log, V(0.5f, 0.5f, 4));
         for (int i = 0; i < 2; i++)
@@ -341,6 +343,7 @@ static class GameScene
         var stick = Obj("Stick", boom, boom.position + V(0, 1, 4)).transform;
         var rotator = Obj("Rotator", stick, stick.position + V(0, 0, 3)).transform;
         var head = Obj("Grapple", rotator, rotator.position).transform;
+        Box(head.gameObject, V(2, 2, 2), true);
         grab.holdPoint = Obj("HoldPoint", head, head.position + V(0, -1, 0)).transform;
         var look = Obj("GrappleLook", t, head.position + V(0, -3, 0)).transform;
         MovingPart Part(Transform p, string axis, MovingPart.axisOfRotation a, float min, float max) => new MovingPart

@@ -14,10 +14,11 @@ public class HarvestTree : MonoBehaviour
     private void OnTriggerEnter(Collider other)
     {
         Rigidbody log = other.attachedRigidbody;
-        if (log == null || heldLog != null)
+        if (log == null || heldLog != null || !other.CompareTag("Log"))
             return;
 
         heldLog = log;
+        heldLog.isKinematic = true;
         heldLog.transform.SetParent(holdPoint);
         heldLog.transform.localPosition = Vector3.zero;
         GameManager.instance.taskController.CurrentTreesChoped++;
@@ -29,11 +30,15 @@ public class HarvestTree : MonoBehaviour
         if (heldLog == null)
             return;
 
+        heldLog.isKinematic = false;
         heldLog.transform.SetParent(null);
         heldLog = null;
 
         TaskController taskController = GameManager.instance.taskController;
         taskController.CurrentLogInCar--;
+        if (taskController.currentTask.actionRequired != ItemType.Harvest)
+            return;
+
         taskController.CurrentTreeDelivered++;
         if (taskController.CurrentTreeDelivered == taskController.currentTask.itemsRequired)
         {

@@ -127,11 +127,22 @@ public class MissionTests
     }
 
     [Fact]
-    public void DroppedHarvestedLogsCompleteTheHarvestTask()
+    public void DroppedHarvestedLogsCompleteOnlyTheHarvestTaskAndTheGrabTakesOnlyLogs()
     {
+        Harness.Start();
+        Harness.Do("click FreeRide", "click Prew", "click Go", "click Job1", "wait 0.5");
+        Assert.Equal(CarType.Havest, GameManager.instance.playerCar.type);
+        Harness.Do("click HarvestMode", "enter Havest ForestLog1", "click DropLog", "wait 2");
+        Assert.Null(Find("WinScreen"));
+        Assert.Equal(0, PlayerData.Gold);
+
         var gm = Level(5);
         gm.taskController.currentTask.itemsRequired = 2;
-        Harness.Do("click HarvestMode", "click DropLog", "enter Havest ForestLog1", "click DropLog", "wait 2");
+        var log = Find("ForestLog1").GetComponent<Rigidbody>();
+        Harness.Do("click HarvestMode", "click DropLog", "enter Havest pickup_Eva", "enter Havest ForestLog1");
+        Assert.Equal(("HoldPoint", true), (log.transform.parent.name, log.isKinematic));
+        Harness.Do("click DropLog", "wait 2");
+        Assert.False(log.isKinematic);
         Assert.Equal(1, gm.taskController.CurrentTreeDelivered);
         Assert.Null(Find("WinScreen"));
 
