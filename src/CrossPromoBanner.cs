@@ -70,13 +70,16 @@ public class CrossPromoBanner : MonoBehaviour
 
         Init(wwwText.text);
 
+        if (tempBase.Count == 0)
+            yield break;
+
         int selectId = Random.Range(0, tempBase.Count);
 
         WWW www = new WWW(tempBase[selectId].img);
 
         yield return www;
 
-        uiBannerImg.sprite = Sprite.Create(www.texture, new Rect(0.0f, 0.0f, www.texture.width, www.texture.height), new Vector2(www.texture.width / 2, www.texture.height / 2));
+        uiBannerImg.sprite = Sprite.Create(www.texture, new Rect(0.0f, 0.0f, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f));
 
         CanvasBanner.enabled = true;
 

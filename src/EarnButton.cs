@@ -33,8 +33,14 @@ public class EarnButton : MonoBehaviour
         
     }
 
+    private void OnDestroy()
+    {
+        MIBEVO_Show.IncentivizedComplited -= GiveReward;
+    }
+
     public void EarnButtonHandler()
     {
+        MIBEVO_Show.IncentivizedComplited -= GiveReward;  //At most one pending reward
         MIBEVO_Show.IncentivizedComplited += GiveReward;  //Subscribe to event
         MIBEVO_Show.Instance.ShowIncentivized();
     }

@@ -131,6 +131,7 @@ public class GarageMenu : MonoBehaviour {
             buyObject.SetActive(false);
             buyTextObject.SetActive(false);
 
+            goButton.gameObject.SetActive(true);
             goButton.interactable = true;
 
             earnButtonGarage.gameObject.SetActive(false);
@@ -140,11 +141,11 @@ public class GarageMenu : MonoBehaviour {
     public GameObject ChooseMissionGO;
     public GameObject upgradesMenuGO;
     /// <summary>
-    /// A bought car saves and goes on to mission selection. Otherwise the car is bought if gold is
+    /// A bought car, or any car in Career, saves and goes on to mission selection. Otherwise the car is bought if gold is
     /// at least the price; when gold is short nothing happens.
     /// </summary>
     public void ClickButtonBuy() {
-        if (playerCurrentCar.bought) {
+        if (playerCurrentCar.bought || PlayerData.GameMode == GameMode.Career) {
             if (menu) {
                 PlayerData.instance.SaveData();
                 menu.carType = CarList[numberCar].type;

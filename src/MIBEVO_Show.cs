@@ -82,8 +82,13 @@ public class MIBEVO_Show : MonoBehaviour
     {
         adCanvasGO.SetActive(false);
 
-        // Closing the fake panel counts as a finished interstitial.
-        if (InterstitialCompleted != null)
+        // Closing the fake panel counts as a finished ad of the kind it showed.
+        if (fakeAdevertText.text == "Incentivized")
+        {
+            if (IncentivizedComplited != null)
+                IncentivizedComplited();
+        }
+        else if (InterstitialCompleted != null)
             InterstitialCompleted();
     }
 
@@ -145,7 +150,11 @@ public class MIBEVO_Show : MonoBehaviour
 
     private void OnEnable()
     {
-        if (show_on_first_run && !first_time_shown) ShowNow();
+        if (show_on_first_run && !first_time_shown && Instance == this)
+        {
+            first_time_shown = true;
+            ShowNow();
+        }
         HZInterstitialAd.Fetch();
         HZIncentivizedAd.Fetch();
     }

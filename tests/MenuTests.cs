@@ -126,6 +126,12 @@ public class MenuTests : IDisposable
             Assert.Null(Find(hidden));
         Harness.Do("click Go");
         Assert.NotNull(Find("Job1"));
+
+        Harness.Start();
+        PlayerData.Gold = 3000;
+        Harness.Do("click FreeRide", "click Next", "click GarageBack", "click Career", "click Go");
+        Assert.NotNull(Find("Job1"));
+        Assert.Equal(3000, PlayerData.Gold);
         Assert.Null(EngineHost.lastException);
     }
 
@@ -210,6 +216,11 @@ public class MenuTests : IDisposable
         Assert.Null(Find("DailyRewardPanel"));
         Harness.Do("click DailyReward");
         Assert.Null(Find("DailyRewardPanel"));
+
+        DailyRewardScript.lastDailyReward = DateTime.Today.AddDays(-1);
+        Restart();
+        Restart();
+        Assert.Equal("200", Text("DailyCount"));
         Assert.Null(EngineHost.lastException);
     }
 
@@ -261,6 +272,16 @@ public class MenuTests : IDisposable
         Harness.Do("click CloseButton", "wait 1");
         Assert.Null(Find("AdCanvas"));
         MIBEVO_Show.InterstitialCompleted -= count;
+
+        var ads = MIBEVO_Show.Instance;
+        ads.show_on_first_run = true;
+        ads.gameObject.SetActive(false);
+        ads.gameObject.SetActive(true);
+        Assert.NotNull(Find("AdCanvas"));
+        Harness.Do("click CloseButton");
+        ads.gameObject.SetActive(false);
+        ads.gameObject.SetActive(true);
+        Assert.Null(Find("AdCanvas"));
         Assert.Null(EngineHost.lastException);
     }
 
@@ -304,12 +325,20 @@ public class MenuTests : IDisposable
 
         HZIncentivizedAd.SetAvailableForTest(true);
         Harness.Do("wait 0.1", "click Earn");
+        HZIncentivizedAd.SetAvailableForTest(true);
+        Harness.Do("wait 0.1", "click Earn");
         HZIncentivizedAd.ReportForTest("incentivized_result_complete");
         HZIncentivizedAd.ReportForTest("incentivized_result_complete");
         Assert.Equal(15, PlayerData.Gold);
         Assert.Equal("15", Text("GarageMoney"));
         Harness.Do("wait 0.1");
         Assert.False(Find("Earn").GetComponent<Button>().interactable);
+
+        Harness.Start(true);
+        int gold = PlayerData.Gold;
+        HZIncentivizedAd.SetAvailableForTest(true);
+        Harness.Do("click FreeRide", "wait 0.1", "click Earn", "click CloseButton");
+        Assert.Equal(gold + 15, PlayerData.Gold);
         Assert.Null(EngineHost.lastException);
     }
 
@@ -371,7 +400,7 @@ public class MenuTests : IDisposable
         Assert.Equal(new[]
         {
             "OpenURL http://m.facebook.com/sharer.php?u=" + store,
-            "OpenURL http://vkontakte.ru/share.php?url=" + store + "&title=Offroad Truck Driver&description=Logs, barrels and tow jobs in the valley",
+            "OpenURL http://vkontakte.ru/share.php?url=" + store + "&title=Offroad%20Truck%20Driver&description=Logs%2C%20barrels%20and%20tow%20jobs%20in%20the%20valley",
             "OpenURL http://studio-one.example/privacy/",
         }, Harness.Log.Where(l => l.StartsWith("OpenURL")));
 

@@ -87,12 +87,12 @@ namespace VALRABEX.Utilites
 
             if (!string.IsNullOrEmpty(title))
             {
-                url += "&title=" + title;
+                url += "&title=" + Uri.EscapeDataString(title);
             }
 
             if (!string.IsNullOrEmpty(description))
             {
-                url += "&description=" + description;
+                url += "&description=" + Uri.EscapeDataString(description);
             }
 
             return url; //returns resulting url
@@ -112,8 +112,8 @@ namespace VALRABEX.Utilites
         }
         string GetPrivacyURL()
         {
-            // The identifier must be at least ten characters long, or Substring throws.
-            string packageName_start = bundle.Substring(0, 10);
+            // The first ten characters name the account; a shorter identifier is compared whole.
+            string packageName_start = bundle.Substring(0, Math.Min(10, bundle.Length));
             // conditional different privacy policy on bundltID
             if (packageName_start.Equals("com.gamema"))
             {

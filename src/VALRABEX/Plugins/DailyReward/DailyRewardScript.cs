@@ -166,10 +166,9 @@ namespace VALRABEX.Plugins.DailyReward
                 (isDailyRewardClaimedValue)
                 )
             {
-                // Exactly one day after a claim, the next streak day opens and the claimed flag is
-                // cleared so it can be taken.
+                // Exactly one day after a claim, the next streak day opens. The claimed flag stays
+                // saved until the claim, so a restart that day still continues the streak.
                 isDailyRewardAvaliable = true;
-                isDailyRewardClaimed = false;
             }
             else if (differenceTime.TotalDays <= 0)
             {
