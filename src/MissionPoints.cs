@@ -176,8 +176,8 @@ public class MissionPoints : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Retries random types other than nearPoint until one maps to a point farther than
-	/// moreDostance; nearPoint itself must have a point.
+	/// Tries the types other than nearPoint in random order until one maps to a point farther than
+	/// moreDostance, or returns null when none does; nearPoint itself must have a point.
 	/// </summary>
 	public Transform GetRandomNearWith(PointType nearPoint, float moreDostance = 50f)
 	{
@@ -199,7 +199,13 @@ public class MissionPoints : MonoBehaviour
 
 		while (resultPoint == null || Vector3.Distance(resultPoint.position, this[nearPoint].position) <= moreDostance)
 		{
+			if (listValues.Count == 0)
+			{
+				return null;
+			}
+
 			PointType finalPointType = listValues[UnityEngine.Random.Range(0, listValues.Count)];
+			listValues.Remove(finalPointType);
 			resultPoint = this[finalPointType];
 		}
 
