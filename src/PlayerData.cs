@@ -271,8 +271,8 @@ public class PlayerData : MonoBehaviour
                 highestLevelCareer = gameData.highestLevelCareer;
                 steeringType = gameData.steeringType;
                 tutorialCompleted = gameData.tutorialCompleted;
-                // The logging and tow tutorial flags are saved but not read back here, so they
-                // keep their in-memory values after a load.
+                tutorialCompletedLogging = gameData.tutorialCompletedLogging;
+                tutorialCompletedTow = gameData.tutorialCompletedTow;
                 menuSteeringChoose = gameData.menuSteeringChoose;
 
                 playerCars = new List<PlayerCar>(gameData.cars);

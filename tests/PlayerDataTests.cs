@@ -34,11 +34,13 @@ public class PlayerDataTests
         PlayerData.highestLevelStory = 8;
         PlayerData.highestLevelCareer = 3;
         PlayerData.steeringType = 2;
+        PlayerData.tutorialCompletedLogging = PlayerData.tutorialCompletedTow = 1;
         data.GetCarOfType(CarType.TRACK5).bought = true;
         data.GetCarOfType(CarType.TRACK5).engineUpgrade = 4;
         data.SaveData();
 
         PlayerData.Gold = 0;
+        PlayerData.tutorialCompletedLogging = PlayerData.tutorialCompletedTow = 0;
         data = FreshStart();
 
         Assert.Equal(4321, PlayerData.Gold);
@@ -46,6 +48,7 @@ public class PlayerDataTests
         Assert.Equal(8, PlayerData.highestLevelStory);
         Assert.Equal(3, PlayerData.highestLevelCareer);
         Assert.Equal(2, PlayerData.steeringType);
+        Assert.Equal((1, 1), (PlayerData.tutorialCompletedLogging, PlayerData.tutorialCompletedTow));
         Assert.True(data.GetCarOfType(CarType.TRACK5).bought);
         Assert.Equal(4, data.GetCarOfType(CarType.TRACK5).engineUpgrade);
         Assert.False(data.GetCarOfType(CarType.TRACK6).bought);
