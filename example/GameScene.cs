@@ -135,7 +135,6 @@ static class GameScene
         var table = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "StoryMissions.txt"));
         tc.missions = new TextAsset(table);
         tc.ParseStoryMissions();
-        var rows = table.Split('\n');
         int truckRows = tc.story.Count(t => t.actionRequired <= ItemType.BarrelDelivery), truck = 0;
         for (int i = 0; i < tc.story.Length; i++)
         {
@@ -146,8 +145,6 @@ static class GameScene
                 ItemType.Harvest => CarType.Havest,
                 _ => (CarType)(truck++ * 6 / truckRows),
             };
-            task.time = int.Parse(rows[i].Split(',')[7]);
-            task.isOnTimer = task.time > 0;
         }
         var data = ScriptableObject.CreateInstance<LevelData>();
         data.CarsOnCareerMode = tc.story.Select(t => t.specialAuto).ToList();

@@ -29,8 +29,8 @@ public partial class TaskController : MonoBehaviour
             return;
         }
 
-        // A trailing newline yields an empty last line, which will also fail to parse.
-        string[] data = missions.text.Split('\n');
+        // Empty lines are dropped, so a trailing newline adds no task.
+        string[] data = missions.text.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
         ParseTasks = new Task[data.Length];
         for (int i = 0; i < data.Length; i++)
         {
@@ -57,6 +57,8 @@ public partial class TaskController : MonoBehaviour
             task.description = s[8];
             ParseTasks[i]        = task;
             string timer        = s[7];
+            task.time           = int.Parse(timer);
+            task.isOnTimer      = task.time > 0;
         }
     }
     [ContextMenu("Parse Description")]

@@ -28,7 +28,7 @@ public class ToolTests
         Assert.Same(mp[PointType.Outpost], row14.FinishPosition);
         Assert.Equal((520, ItemType.Evacuate, false, true), (row14.reward, row14.actionRequired, row14.night, row14.rain));
 
-        tc.missions = new TextAsset("1,Lake,Port,77,2,-1,Harvest,0,Chop\n2,Mine,Farm,5,0,0,No,0,Go");
+        tc.missions = new TextAsset("1,Lake,Port,77,2,-1,Harvest,0,Chop\n2,Mine,Farm,5,0,0,No,90,Go");
         tc.ParseCareerMissions();
         var career = tc.career;
         Assert.Equal(2, career.Length);
@@ -37,6 +37,7 @@ public class ToolTests
         Assert.Equal((77, true, true, ItemType.Harvest, "Chop"),
             (career[0].reward, career[0].night, career[0].rain, career[0].actionRequired, career[0].description));
         Assert.Equal((false, false, ItemType.No), (career[1].night, career[1].rain, career[1].actionRequired));
+        Assert.Equal((false, 0, true, 90), (career[0].isOnTimer, career[0].time, career[1].isOnTimer, career[1].time));
 
         tc.missions = null;
         tc.ParseStoryMissions();
@@ -58,6 +59,9 @@ public class ToolTests
         Assert.Null(mp["99"]);
         Assert.Null(mp[(PointType)99]);
         Assert.Same(mp["11"], mp.GetRandomNearWith(PointType.Garage, 690));
+        var none = System.Threading.Tasks.Task.Run(() => mp.GetRandomNearWith(PointType.Garage, 5000));
+        Assert.True(none.Wait(5000));
+        Assert.Null(none.Result);
 
         mp["4"].name = "(4) Factory old-gate";
         Harness.Log.Clear();
