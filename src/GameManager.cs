@@ -110,6 +110,7 @@ public class GameManager : MonoBehaviour {
     /// </summary>
     private void OnSceneLoaded(Scene scene, LoadSceneMode mode) {
         Time.timeScale = 1f;
+        SceneManager.sceneLoaded -= OnSceneLoaded;
     }
 
     void Start() {
@@ -121,7 +122,7 @@ public class GameManager : MonoBehaviour {
         moneyText.text = PlayerData.Gold.ToString();
         // The guard covers the case where the text is destroyed while this static event still
         // holds the handler.
-        PlayerData.GoldChanged += () => { if (moneyText != null) moneyText.text = PlayerData.Gold.ToString(); };
+        PlayerData.GoldChanged += OnGoldChanged;
         // Runs in Start rather than Awake because it needs playerTransform, which ChooseCar sets
         // in Awake.
         SetStereringType(PlayerData.steeringType);
@@ -133,6 +134,14 @@ public class GameManager : MonoBehaviour {
         if (taskController.currentTask.actionRequired == ItemType.BarrelDelivery) {
             playerCar.barrels.SetActive(true);
         }
+    }
+
+    void OnGoldChanged() {
+        if (moneyText != null) moneyText.text = PlayerData.Gold.ToString();
+    }
+
+    void OnDestroy() {
+        PlayerData.GoldChanged -= OnGoldChanged;
     }
 
     /// <summary>
@@ -253,15 +262,11 @@ public class GameManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// A shared timer, so pressing rescue again while braking restarts nothing. Both coroutines
-    /// advance the same t, and the hold ends sooner.
-    /// </summary>
-    float t = 0;
-    /// <summary>
     /// Holds the car still for about 3 seconds of scaled time after a respawn by zeroing velocity
     /// and braking every frame.
     /// </summary>
     private IEnumerator Awbreke() {
+        float t = 0;
         while (t < 3) {
             t += Time.deltaTime;
             playerCar.view.GetComponent<Rigidbody>().velocity = Vector3.zero;
@@ -269,7 +274,6 @@ public class GameManager : MonoBehaviour {
             playerCar.view.GetComponent<RCCCarControllerV2>().Braking();
             yield return null;
         }
-        t = 0f;
         yield return null;
     }
 
