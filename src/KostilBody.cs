@@ -21,6 +21,9 @@ void OnEnable() {
     currentVel = SelfRigidbody.velocity;
         StartCoroutine(updte());
 }
+void OnDisable() {
+        StopAllCoroutines();
+}
 public Vector3 curentVelosVector3 = new Vector3();
 public Vector3 oldVelosVector3 = new Vector3();
 public float RangeLimitChange = 0.5f;
@@ -32,7 +35,6 @@ IEnumerator updte()
     while (true)
     {
         curentVelosVector3 = SelfRigidbody.velocity;
-        yield return new WaitForFixedUpdate();
         float distansDelta = Vector3.Distance(oldVelosVector3, curentVelosVector3);
         // Jumps between 0.5 and 1.0 scale the previous velocity by 0.9. Larger jumps scale it by
         // 0.81.

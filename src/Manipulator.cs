@@ -118,7 +118,7 @@ public class Manipulator : MonoBehaviour
         craneRotScollbar.revers = revers4;
 
         if (craneRotUnit != null)
-            rotTransformY = craneRotUnit.transform.localRotation.y;
+            rotTransformY = craneRotUnit.transform.localEulerAngles.y;
     }
     private void FixedUpdate()
     {

@@ -11,6 +11,7 @@ public class PoppupMessage : MonoBehaviour
         gameObject.SetActive(true);
         messageText.text = message;
         // Hide is found by name, so renaming it breaks this.
+        CancelInvoke("Hide");
         Invoke("Hide", hideDelay);
     }
 

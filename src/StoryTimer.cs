@@ -34,12 +34,12 @@ public class StoryTimer : MonoBehaviour
                 timerObj.SetActive(true);
 
                 timerActive = true;
-                TimeRunOut += OnTimeRunOut;                           
             }
         }                   
 
         if (timerActiveIndex != -1)
         {
+            TimeRunOut += OnTimeRunOut;
             StartCountDown(time[timerActiveIndex]);         
         }
 

@@ -75,6 +75,7 @@ public class TowController : MonoBehaviour
     public void ClickedAttach()
     {
         canAttach = true;
+        CancelInvoke(nameof(CantBeAttached));
         Invoke(nameof(CantBeAttached), 1);
     }
 

@@ -12,6 +12,9 @@ public Rigidbody SelfRigidbody;
 void OnEnable() {
         StartCoroutine(updte());
 }
+void OnDisable() {
+        StopAllCoroutines();
+}
 public Vector3 curentVelosVector3 = new Vector3();
 public Vector3 oldVelosVector3 = new Vector3();
 public float RangeLimitChange = 0.5f;
@@ -21,7 +24,6 @@ IEnumerator updte()
     while (true)
     {
         curentVelosVector3 = SelfRigidbody.velocity;
-        yield return new WaitForFixedUpdate();
         float distansDelta = Vector3.Distance(oldVelosVector3, curentVelosVector3);
         if (distansDelta > RangeLimitChange)
         {

@@ -243,9 +243,13 @@ namespace UnityEngine
             return Engine.StartCoroutine(this, (IEnumerator)m.Invoke(this, null), methodName);
         }
 
+        public void StopAllCoroutines() => Engine.StopRoutines(c => c.owner == this);
+
         /// <summary>Calls the parameterless method of that name after time seconds of scaled time.</summary>
         public void Invoke(string methodName, float time) =>
             Engine.invokes.Add(new Engine.Invocation { owner = this, name = methodName, due = Engine.time + time });
+
+        public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(i => i.owner == this && i.name == methodName);
     }
 
     public class ScriptableObject : Object
