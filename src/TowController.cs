@@ -189,6 +189,8 @@ public class TowController : MonoBehaviour
         joint.autoConfigureConnectedAnchor = false;
         joint.connectedAnchor = standartOffset;
         joint.secondaryAxis = Vector3.up;
+        // Vertical travel allowed to the branches below that set yMotion to Limited.
+        joint.linearLimit = new SoftJointLimit { limit = 0.5f };
 
         if (carRb.name.Contains("FuelTruckKamaz_Eva") || carRb.name.Contains("FuelTruckKamaz"))
         {
@@ -207,7 +209,8 @@ public class TowController : MonoBehaviour
             JointDrive yDr = new JointDrive
             {
                 positionSpring = 50,
-                positionDamper = 5
+                positionDamper = 5,
+                maximumForce = float.MaxValue
             };
             joint.yDrive = yDr;
             joint.lowAngularXLimit = new SoftJointLimit { limit = -60f };
@@ -238,7 +241,8 @@ public class TowController : MonoBehaviour
             JointDrive yDr = new JointDrive
             {
                 positionSpring = 50,
-                positionDamper = 5
+                positionDamper = 5,
+                maximumForce = float.MaxValue
             };
             joint.yDrive = yDr;
             joint.lowAngularXLimit = new SoftJointLimit { limit = -60f };
@@ -260,7 +264,8 @@ public class TowController : MonoBehaviour
             JointDrive yDr = new JointDrive
             {
                 positionSpring = 50,
-                positionDamper = 5
+                positionDamper = 5,
+                maximumForce = float.MaxValue
             };
             joint.yDrive = yDr;
             joint.lowAngularXLimit = new SoftJointLimit { limit = -60f };
@@ -290,7 +295,8 @@ public class TowController : MonoBehaviour
             JointDrive yDr = new JointDrive
             {
                 positionSpring = 50,
-                positionDamper = 5
+                positionDamper = 5,
+                maximumForce = float.MaxValue
             };
             joint.yDrive = yDr;
             joint.lowAngularXLimit = new SoftJointLimit { limit = -60f };
@@ -320,7 +326,8 @@ public class TowController : MonoBehaviour
             JointDrive yDr = new JointDrive
             {
                 positionSpring = 50,
-                positionDamper = 5
+                positionDamper = 5,
+                maximumForce = float.MaxValue
             };
             joint.yDrive = yDr;
             joint.lowAngularXLimit = new SoftJointLimit { limit = -60f };
@@ -350,7 +357,8 @@ public class TowController : MonoBehaviour
             JointDrive yDr = new JointDrive
             {
                 positionSpring = 50,
-                positionDamper = 5
+                positionDamper = 5,
+                maximumForce = float.MaxValue
             };
             joint.yDrive = yDr;
             joint.lowAngularXLimit = new SoftJointLimit { limit = -60f };
@@ -380,7 +388,8 @@ public class TowController : MonoBehaviour
             JointDrive yDr = new JointDrive
             {
                 positionSpring = 50,
-                positionDamper = 5
+                positionDamper = 5,
+                maximumForce = float.MaxValue
             };
             joint.yDrive = yDr;
             joint.lowAngularXLimit = new SoftJointLimit { limit = -60f };
@@ -410,7 +419,8 @@ public class TowController : MonoBehaviour
             JointDrive yDr = new JointDrive
             {
                 positionSpring = 50,
-                positionDamper = 5
+                positionDamper = 5,
+                maximumForce = float.MaxValue
             };
             joint.yDrive = yDr;
             joint.lowAngularXLimit = new SoftJointLimit { limit = -50f };
@@ -439,7 +449,8 @@ public class TowController : MonoBehaviour
             JointDrive yDr = new JointDrive
             {
                 positionSpring = 50,
-                positionDamper = 5
+                positionDamper = 5,
+                maximumForce = float.MaxValue
             };
             joint.yDrive = yDr;
             joint.lowAngularXLimit = new SoftJointLimit { limit = -50f };
@@ -468,7 +479,8 @@ public class TowController : MonoBehaviour
             JointDrive yDr = new JointDrive
             {
                 positionSpring = 50,
-                positionDamper = 5
+                positionDamper = 5,
+                maximumForce = float.MaxValue
             };
             joint.yDrive = yDr;
             joint.lowAngularXLimit = new SoftJointLimit { limit = -50f };
@@ -497,7 +509,8 @@ public class TowController : MonoBehaviour
             JointDrive yDr = new JointDrive
             {
                 positionSpring = 50,
-                positionDamper = 5
+                positionDamper = 5,
+                maximumForce = float.MaxValue
             };
             joint.yDrive = yDr;
             joint.lowAngularXLimit = new SoftJointLimit { limit = -50f };
@@ -527,7 +540,8 @@ public class TowController : MonoBehaviour
             JointDrive yDr = new JointDrive
             {
                 positionSpring = 50,
-                positionDamper = 5
+                positionDamper = 5,
+                maximumForce = float.MaxValue
             };
             joint.yDrive = yDr;
             joint.lowAngularXLimit = new SoftJointLimit { limit = -50f };

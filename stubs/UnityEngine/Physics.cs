@@ -180,7 +180,7 @@ namespace UnityEngine
 
     public struct JointDrive
     {
-        public float positionSpring, positionDamper;
+        public float positionSpring, positionDamper, maximumForce;
     }
 
     public struct SoftJointLimit
@@ -204,7 +204,7 @@ namespace UnityEngine
             angularZMotion = ConfigurableJointMotion.Free;
         public Vector3 secondaryAxis = Vector3.up;
         public JointDrive yDrive;
-        public SoftJointLimit lowAngularXLimit, highAngularXLimit, angularYLimit, angularZLimit;
+        public SoftJointLimit linearLimit, lowAngularXLimit, highAngularXLimit, angularYLimit, angularZLimit;
     }
 
     public class Terrain : Behaviour
