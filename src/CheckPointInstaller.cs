@@ -13,7 +13,6 @@ public class CheckPointInstaller : MonoBehaviour
         Ray ray = new Ray(transform.position, Vector3.down);
 
         RaycastHit hit;
-        hit = new RaycastHit();
         Physics.Raycast(ray, out hit);
 
         // Moves only when the first hit is tagged Terrain; any other hit leaves the object where

@@ -57,9 +57,7 @@ public class CrossPromoBanner : MonoBehaviour
 
         yield return new WaitForSeconds(delay > 0 ? delay : 0.15f);
 
-        string url = string.Empty;
-
-        url += string.Format(bannerServerURL, GetCompanyName(), platform);
+        string url = string.Format(bannerServerURL, GetCompanyName(), platform);
 
         WWW wwwText = new WWW(url);
 
@@ -164,11 +162,7 @@ public class CrossPromoBanner : MonoBehaviour
 
         public string GetUrl()
         {
-            string url = string.Empty;
-
-            url = string.Format("market://details?id={0}", bundle);
-
-            return url;
+            return string.Format("market://details?id={0}", bundle);
         }
     }
 

@@ -30,7 +30,7 @@ public class FillPointsController : MonoBehaviour
 
             costText.text = cost.ToString();
             // Affordability is evaluated once, when the button is shown.
-            fillButton.interactable = (PlayerData.Gold >= cost) ? true : false;   //Если не хватает денег
+            fillButton.interactable = PlayerData.Gold >= cost;   //Если не хватает денег
             // Removed again when the button is hidden.
             fillButton.onClick.AddListener(Fill);   //Вешаем событие на клик
             moneyText.text = PlayerData.Gold.ToString();

@@ -92,8 +92,8 @@ public class Manipulator : MonoBehaviour
     {
         towController = GetComponent<TowController>();
         // The coupled flag tracks tow state from events; the string argument is ignored.
-        towController.CarCoupled += new System.Action<string>((s) => { carCoupled = true; });
-        towController.CarDecoupled += new System.Action(() => { carCoupled = false; });
+        towController.CarCoupled += (s) => { carCoupled = true; };
+        towController.CarDecoupled += () => { carCoupled = false; };
 
         leftRopeMeshRenderer = leftRope.GetComponent<MeshRenderer>();
         // Starting rope height; StretchRope compares later bounds against it to shift the joint
@@ -127,7 +127,7 @@ public class Manipulator : MonoBehaviour
         playSound = false;
         if (craneScollbar.pressed)
         {
-            RotateTransform(craneDefaultVal - crane1lim1, craneDefaultVal - crane1lim2, craneUnit, (craneScollbar), false);
+            RotateTransform(craneDefaultVal - crane1lim1, craneDefaultVal - crane1lim2, craneUnit, craneScollbar, false);
             // Calling with 0.5 takes neither branch inside StretchRope, so the rope length is
             // unchanged.
             StretchRope(.5f);

@@ -35,10 +35,9 @@ public class MissionaPoints : MonoBehaviour
         for (int i = 0; i < transform.childCount; i++)
         {
             Transform child = transform.GetChild(i);
-            string number = string.Empty;
             // A child name without digits yields an empty key; two children with the same number
             // make Add throw.
-            number = Regex.Match(child.name, @"[0-9]+").Value;
+            string number = Regex.Match(child.name, @"[0-9]+").Value;
             Points.Add(number, child);
             points.Add(child);
         }

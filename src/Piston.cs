@@ -21,8 +21,6 @@ public class Piston
     {
         if(part && pos1 && pos2)
         {
-            // Fetched but unused in this method.
-            var curv = part.GetComponent<LineRenderer>();
             if (updatePistonSize)
             {
 

@@ -50,8 +50,8 @@ public class Task
         specialAuto       = carType;
         isOnTimer         = false;
         time              = 0;
-        rain              = UnityEngine.Random.value < 0.1f ? true : false;
-        night             = UnityEngine.Random.value < 0.3f ? true : false;
+        rain              = UnityEngine.Random.value < 0.1f;
+        night             = UnityEngine.Random.value < 0.3f;
         this.trailerType = trailerType;
     }
 

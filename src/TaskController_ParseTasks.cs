@@ -51,8 +51,8 @@ public partial class TaskController : MonoBehaviour
             task.actionRequired = t;
             task.reward         = r;
             // Any nonzero value counts as true.
-            task.night          = int.Parse(n) == 0 ? false : true;
-            task.rain           = int.Parse(rain) == 0 ? false : true;
+            task.night          = int.Parse(n) != 0;
+            task.rain           = int.Parse(rain) != 0;
             // The description is a single comma field, so it cannot itself contain a comma.
             task.description = s[8];
             ParseTasks[i]        = task;

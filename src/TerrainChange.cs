@@ -9,7 +9,6 @@ public class TerrainChange : MonoBehaviour
     {
         TerrainCollider terrainCollider = GetComponent<TerrainCollider>();
         TerrainData terrainData         = terrainCollider.terrainData;
-        var terrainCollider1            = terrainData.treeInstances;
 
         var treeInstances = new System.Collections.Generic.List<TreeInstance>();
 
@@ -28,7 +27,6 @@ public class TerrainChange : MonoBehaviour
     {
         TerrainCollider terrainCollider = GetComponent<TerrainCollider>();
         TerrainData terrainData = terrainCollider.terrainData;
-        var terrainCollider1 = terrainData.treeInstances;
 
         System.Collections.Generic.List<TreeInstance> treeInstances = new System.Collections.Generic.List<TreeInstance>();
 

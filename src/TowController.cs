@@ -143,7 +143,7 @@ public class TowController : MonoBehaviour
                         car = towTipLeft.carToEvacuate.GetComponent<CarEvacuation>();
                         car.ChangeState(EvacuationState.Coupled);
 
-                        CarCoupled((towTipLeft.carToEvacuate).name);
+                        CarCoupled(towTipLeft.carToEvacuate.name);
                     }
                     // Returning skips the block below, which would otherwise reset the button text
                     // to DETACH or disable it on this frame.
@@ -229,7 +229,7 @@ public class TowController : MonoBehaviour
         }
         else if (carRb.name.Contains("123"))
         {
-            joint.connectedAnchor = new Vector3(0, 3.8f, 12) + new Vector3(0, offsetY, 0); ;
+            joint.connectedAnchor = new Vector3(0, 3.8f, 12) + new Vector3(0, offsetY, 0);
             joint.anchor = new Vector3(0, -1.99f, 0);
 
             joint.yMotion = ConfigurableJointMotion.Limited;

@@ -26,9 +26,9 @@ public class TowGear : MonoBehaviour
     private void ChangeGear(float val)
     {
         int val1 = Mathf.RoundToInt(val);
-        Debug.Log(Mathf.RoundToInt(val1));
+        Debug.Log(val1);
 
-        if (Mathf.RoundToInt(val1) == 0)
+        if (val1 == 0)
         {
             gearBoxScrollbar.value = 0;
             rcc.changingGear = false;
