@@ -258,14 +258,14 @@ public class GameManager : MonoBehaviour {
         playerTransform.GetComponent<Rigidbody>().velocity = Vector3.zero;
         playerTransform.GetComponent<Rigidbody>().velocity = Vector3.down;
         playerCar.view.GetComponent<RCCCarControllerV2>().brakeInput = 100f;
-        StartCoroutine(Awbreke());
+        StartCoroutine(HoldBrakes());
     }
 
     /// <summary>
     /// Holds the car still for about 3 seconds of scaled time after a respawn by zeroing velocity
     /// and braking every frame.
     /// </summary>
-    private IEnumerator Awbreke() {
+    private IEnumerator HoldBrakes() {
         float t = 0;
         while (t < 3) {
             t += Time.deltaTime;

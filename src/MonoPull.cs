@@ -15,7 +15,7 @@ public class MonoPull : MonoBehaviour {
     }
     private Dictionary<string, List<PullNode>> hash;
 
-    private Dictionary<string, GameObject> aux;
+    private Dictionary<string, GameObject> templates;
 
     public static MonoPull Instance;
 
@@ -23,7 +23,7 @@ public class MonoPull : MonoBehaviour {
     {
         Instance = this;
         hash = new Dictionary<string, List<PullNode>>();
-        aux = new Dictionary<string, GameObject>();
+        templates = new Dictionary<string, GameObject>();
 
         for (int i = 0; i < transform.childCount; i++)
         {
@@ -31,7 +31,7 @@ public class MonoPull : MonoBehaviour {
 
             hash.Add(nPool.name, new List<PullNode>());
             // The template is kept only for cloning and is never handed out.
-            aux.Add(nPool.name, nPool.GetChild(0).gameObject);
+            templates.Add(nPool.name, nPool.GetChild(0).gameObject);
 
             for (int j = 1; j < nPool.childCount; j++)
                 hash[nPool.name].Add(new PullNode { obj = nPool.GetChild(j).gameObject });
@@ -73,9 +73,9 @@ public class MonoPull : MonoBehaviour {
 
     private PullNode Extend(string key)
     {
-        GameObject newobj = Instantiate(aux[key]);
+        GameObject newobj = Instantiate(templates[key]);
         // Parented next to the template so it lives under the same pool node.
-        newobj.transform.SetParent(aux[key].transform.parent);
+        newobj.transform.SetParent(templates[key].transform.parent);
 
         PullNode pN = new PullNode { obj = newobj };
         hash[key].Add(pN);

@@ -9,20 +9,20 @@ public partial class TaskController : MonoBehaviour
     [ContextMenu("Parse Story Missions")]
     public void ParseStoryMissions()
     {
-        ParseMisisons(ref story);
+        ParseMissions(ref story);
     }
 
     [ContextMenu("Parse Career Missions")]
     public void ParseCareerMissions()
     {
-        ParseMisisons(ref career);
+        ParseMissions(ref career);
     }
 
     /// <summary>
     /// Each line is one task, split on commas: 1 start point, 2 end point, 3 reward, 4 night flag,
     /// 5 rain flag, 6 action item, 7 timer, 8 description.
     /// </summary>
-    private void ParseMisisons(ref Task[] ParseTasks)
+    private void ParseMissions(ref Task[] ParseTasks)
     {
         if (missions == null)
         {
