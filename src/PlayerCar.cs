@@ -30,7 +30,7 @@ public class PlayerCar
 
         this.stats = new Stat[2];
 
-        // The message appears to be shown when this stat runs out.
+        // The message is shown when this stat runs out.
         stats[0] = new Stat(StatType.Fuel, 300,300, "Out of Fuel");
         stats[1] = new Stat(StatType.Repair, 300, 300, "Your Truck is Broken");
 

@@ -168,9 +168,7 @@ public class TowController : MonoBehaviour
     /// <summary>
     /// Linear motion starts locked and rotation free, with standartOffset as the anchor; a name
     /// match below then overrides these for that vehicle kind. Matching is by substring and the
-    /// first match wins, so "LESOVOZ-tag_FULL_Eva", "Kirovets_FULL_Eva" and "URAL_FULL_Eva" fall
-    /// into the earlier non-FULL branches, since their names do not contain those shorter
-    /// strings... checked per branch order.
+    /// first match wins.
     /// </summary>
     private void SetUpJoint(ConfigurableJoint joint)
     {
